@@ -1,0 +1,6 @@
+using DG.Tweening.Core.Enums;
+
+/// <summary>
+/// The linker that fired is passed along with its arguments.
+/// </summary>
+public delegate void UserDelegateLinkerFun(UserDelegateTriggleLinker triggleLinker, object[] args);
