@@ -43,11 +43,11 @@ public class ADTipPanel : PanelLogic
         // id.
         if (awardID.Equals("dwnldHint_video"))
         {
-            text.text = UtilTools.StringBuilder("Watch and click a video to get <color=yellow>", HolaAbtConfig<RewardVideoAbt>.Get(awardID).dwnldFreeCoins, "</color> free coins!");
+            text.text = UtilTools.StringBuilder("Watch and click a video to get <color=yellow>", NormetiaAbtConfig<RewardVideoAbt>.Get(awardID).dwnldFreeCoins, "</color> free coins!");
         }
         else
         {
-            text.text = UtilTools.StringBuilder("Watch a video to get <color=yellow>", HolaAbtConfig<RewardVideoAbt>.Get(awardID).freeCoins, "</color> free coins!");
+            text.text = UtilTools.StringBuilder("Watch a video to get <color=yellow>", NormetiaAbtConfig<RewardVideoAbt>.Get(awardID).freeCoins, "</color> free coins!");
         }
 
         base.BindButton("Cancel", ClosePanel, UIBase.ButtonAniType.shake);
@@ -58,11 +58,11 @@ public class ADTipPanel : PanelLogic
     {
         if (awardID.Equals("dwnldHint_video"))
         {
-            HolaAbtConfig<RewardVideoAbt>.Get(awardID).CheckAndShowClickAD(awardID, coinFactory.transform.position);
+            NormetiaAbtConfig<RewardVideoAbt>.Get(awardID).CheckAndShowClickAD(awardID, coinFactory.transform.position);
         }
         else 
         {
-            HolaAbtConfig<RewardVideoAbt>.Get(awardID).CheckAndShow(awardID, coinFactory.transform.position);
+            NormetiaAbtConfig<RewardVideoAbt>.Get(awardID).CheckAndShow(awardID, coinFactory.transform.position);
         }
         // The panel closes as soon as the ad is requested, whatever the ad's outcome.
         ClosePanel();

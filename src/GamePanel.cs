@@ -48,9 +48,9 @@ public partial class GamePanel : PanelLogic
         base.OnClose(pushSelf);
         // The exit interstitial is shown only past its configured minimum level and only when ads
         // are not turned off.
-        if(Player.main.MaxLevel>HolaAbtConfig<InsertAbt>.Get("exit_int").minLevel && !Player.Bo_NoAdv)
+        if(Player.main.MaxLevel>NormetiaAbtConfig<InsertAbt>.Get("exit_int").minLevel && !Player.Bo_NoAdv)
         {
-            HolaAbtConfig<InsertAbt>.Get("exit_int").CheckAndShow("exit_int");
+            NormetiaAbtConfig<InsertAbt>.Get("exit_int").CheckAndShow("exit_int");
         }
         // Removes the coin listener added in OnOpen, so a closed panel no longer updates the coin
         // text.
@@ -140,7 +140,7 @@ public partial class GamePanel : PanelLogic
         {
             if (lastSelected == null)
                 return;
-            LORMEMEX.PlayLog("TipBtn");
+            TJGA.PlayLog("TipBtn");
             SoundControl.Instance.PlaySound("open");
             OpenTipBG();
             // Copied to a new list before GetBack runs, since GetBack may change onAnswerLetter
@@ -160,14 +160,14 @@ public partial class GamePanel : PanelLogic
 
         BindButton("CloseTip", () =>
         {
-            LORMEMEX.PlayLog("CloseTip");
+            TJGA.PlayLog("CloseTip");
             SoundControl.Instance.PlaySound("close");
             CloseTipBG();
         },UIBase.ButtonAniType.shake, false, false, 118);
         BindButton("AddCoinBtn", () =>
         {
-            LORMEMEX.PlayLog("AddCoinBtn");
-            LORMEMEX.Resource_Sink("GamePanelAddCoinBtn");
+            TJGA.PlayLog("AddCoinBtn");
+            TJGA.T0C("GamePanelAddCoinBtn");
             UIManager.CreatePanel<ShopPanel>(true);
             SoundControl.Instance.PlaySound("open");
         }, UIBase.ButtonAniType.shake, false, false, 118);
@@ -178,7 +178,7 @@ public partial class GamePanel : PanelLogic
 
         BindButton("SettingBtn", () =>
         {
-            LORMEMEX.PlayLog("SettingBtn");
+            TJGA.PlayLog("SettingBtn");
             UIManager.CreatePanel<SettingPanel>(true);
             SoundControl.Instance.PlaySound("open");
         }, UIBase.ButtonAniType.shake, false, false, 118);
@@ -186,9 +186,9 @@ public partial class GamePanel : PanelLogic
 
         BindButton("ADTipBtn", () =>
         {
-            LORMEMEX.PlayLog("ADTipBtn");
+            TJGA.PlayLog("ADTipBtn");
 
-            if (HolaAbtConfig<RewardVideoAbt>.Get("freeCoin_video").CheckTime())
+            if (NormetiaAbtConfig<RewardVideoAbt>.Get("freeCoin_video").CheckTime())
             {
                 UIManager.CreatePanel<ADTipPanel>(true, "freeCoin_video");
             }
@@ -211,7 +211,7 @@ public partial class GamePanel : PanelLogic
         BindButton("CompleteBtn", Rebuild, UIBase.ButtonAniType.shake, false, false, 118);
         levelID = (int)showParams[0];
 
-        LORMEMEX.Stage_Begin();
+        TJGA.Stage_Begin();
         // The paid skip is shown only on the newest unlocked level. Replaying an older level gets
         // the free skip.
         SureSkip.gameObject.SetActive(Player.main.MaxLevel == levelID);
@@ -303,12 +303,12 @@ public partial class GamePanel : PanelLogic
 
     void ExtraCoin()
     {
-        HolaAbtConfig<RewardVideoAbt>.Get("doubleCoin_video").CheckAndShowCoinDouble("doubleCoin_video");
+        NormetiaAbtConfig<RewardVideoAbt>.Get("doubleCoin_video").CheckAndShowCoinDouble("doubleCoin_video");
     }
 
     void EnlargeImage()
     {
-        LORMEMEX.PlayLog("EnlargeImage");
+        TJGA.PlayLog("EnlargeImage");
         if (enlargeState == EnlargeState.small)
         {
             SoundControl.Instance.PlaySound("open");
@@ -375,7 +375,7 @@ public partial class GamePanel : PanelLogic
                     // panel exactly once.
                     if (!coinAdded && count == 10)
                     {
-                        LORMEMEX.Resource_Flows("SkipLevel", 20, 0);
+                        TJGA.T0G("SkipLevel", 20, 0);
                         CoinText.text = Player.main.Coin.ToString();
                         if (showCompleteCoin)
                         {
@@ -401,7 +401,7 @@ public partial class GamePanel : PanelLogic
 
     void SmallImage()
     {
-        LORMEMEX.PlayLog("SmallImage");
+        TJGA.PlayLog("SmallImage");
         if (enlargeState == EnlargeState.large)
         {
             SoundControl.Instance.PlaySound("close");
@@ -501,7 +501,7 @@ public partial class GamePanel : PanelLogic
 
     void OpenSkipBG()
     {
-        LORMEMEX.PlayLog("OpenSkipBG");
+        TJGA.PlayLog("OpenSkipBG");
         SoundControl.Instance.PlaySound("open");
         SkipBG.SetActive(true);
         SkipTran_Board.localScale = Vector3.zero;
@@ -512,7 +512,7 @@ public partial class GamePanel : PanelLogic
     }
     void CloseSkipBG()
     {
-        LORMEMEX.PlayLog("CloseSkipBG");
+        TJGA.PlayLog("CloseSkipBG");
         SoundControl.Instance.PlaySound("close");
         SkipCG.DOKill();
         SkipCG.DOFade(0, 0.2f).SetUpdate(true).SetEase(Ease.InBack);
@@ -528,13 +528,13 @@ public partial class GamePanel : PanelLogic
     }
     void NextTip()
     {
-        LORMEMEX.PlayLog("NextTip");
+        TJGA.PlayLog("NextTip");
         // CheckGold takes the 120 coins on success. If the later null check returns early, the
         // coins stay spent.
         if (CheckGold(120))
         {
 
-            LORMEMEX.Resource_Flows("NextTip",120,1);
+            TJGA.T0G("NextTip",120,1);
             SoundControl.Instance.PlaySound("hint");
             CloseTipBG();
             if (lastSelected == null)
@@ -559,11 +559,11 @@ public partial class GamePanel : PanelLogic
     }
     void RemoveTip()
     {
-        LORMEMEX.PlayLog("RemoveTip");
+        TJGA.PlayLog("RemoveTip");
         if (CheckGold(150))
         {
 
-            LORMEMEX.Resource_Flows("RemoveTip", 150, 1);
+            TJGA.T0G("RemoveTip", 150, 1);
             SoundControl.Instance.PlaySound("delLetter");
             CloseTipBG();
             if (lastSelected == null)
@@ -1027,7 +1027,7 @@ public partial class GamePanel : PanelLogic
     /// </summary>
     void Rebuild()
     {
-        LORMEMEX.Stage_End(1);
+        TJGA.Stage_End(1);
         Player.main.MaxLevel = levelID + 1;
         TimerManager.Destroy("delayLoading");
 
@@ -1377,9 +1377,9 @@ public partial class GamePanel : PanelLogic
             if (mainAnswers.Count == 1)
             {
                 SoundControl.Instance.PlaySound("clear");
-                if (Player.main.MaxLevel > HolaAbtConfig<InsertAbt>.Get("levelClear_int").minLevel && !Player.Bo_NoAdv)
+                if (Player.main.MaxLevel > NormetiaAbtConfig<InsertAbt>.Get("levelClear_int").minLevel && !Player.Bo_NoAdv)
                 {
-                    HolaAbtConfig<InsertAbt>.Get("levelClear_int").CheckAndShow("levelClear_int");
+                    NormetiaAbtConfig<InsertAbt>.Get("levelClear_int").CheckAndShow("levelClear_int");
                 }
                 CompleteBtn.transform.DOShakeScale(1f, 0.2f, 10, 90).OnComplete(() =>
                 {
@@ -1517,9 +1517,9 @@ public partial class GamePanel : PanelLogic
 
     public void FreeSkipLevel()
     {
-        LORMEMEX.PlayLog("FreeSkip");
+        TJGA.PlayLog("FreeSkip");
 
-        LORMEMEX.Stage_End(0);
+        TJGA.Stage_End(0);
         SoundControl.Instance.PlaySound("start");
         Player.main.MaxLevel = levelID + 1;
         DeleteAll();
@@ -1540,12 +1540,12 @@ public partial class GamePanel : PanelLogic
 
     public void SkipLevel()
     {
-        LORMEMEX.PlayLog("SureSkip");
+        TJGA.PlayLog("SureSkip");
 
         if (CheckGold(200))
         {
-            LORMEMEX.Resource_Flows("SkipLevel",200,1);
-            LORMEMEX.Stage_End(0);
+            TJGA.T0G("SkipLevel",200,1);
+            TJGA.Stage_End(0);
             SoundControl.Instance.PlaySound("start");
             Player.main.MaxLevel = levelID + 1;
             DeleteAll();
@@ -1576,7 +1576,7 @@ public partial class GamePanel : PanelLogic
     {
         if (gold > Player.main.Coin)
         {
-            LORMEMEX.Resource_Sink("GoldNotEnough");
+            TJGA.T0C("GoldNotEnough");
             UIManager.CreatePanel<ShopPanel>(true);
             SoundControl.Instance.PlaySound("open");
             return false;

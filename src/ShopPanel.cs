@@ -148,7 +148,7 @@ BindButton(removeAD, delegate
         haveBuy = true;
         ClosePanel();
         TJGA.T06("ADTipBtn");
-        if (HolaAbtConfig<RewardVideoAbt>.Get("storeFreeCoins_video").CheckTime())
+        if (NormetiaAbtConfig<RewardVideoAbt>.Get("storeFreeCoins_video").CheckTime())
         {
             UIManager.CreatePanel<ADTipPanel>(true, "storeFreeCoins_video");
         }
@@ -434,7 +434,7 @@ BindButton(removeAD, delegate
     {
         base.OnClose(pushSelf);
 
-        if (!haveBuy && HolaAbtConfig<RewardVideoAbt>.Get("dwnldHint_video").CheckdwnldMaxTimes())//如果没有支付和看广告领取奖励触发弹出奖励界面
+        if (!haveBuy && NormetiaAbtConfig<RewardVideoAbt>.Get("dwnldHint_video").CheckdwnldMaxTimes())//如果没有支付和看广告领取奖励触发弹出奖励界面
         {
             UIManager.CreatePanel<ADTipPanel>(true, "dwnldHint_video");
         }

@@ -78,7 +78,7 @@ public class SignInPanel : PanelLogic
         {
             // The ad result is handled elsewhere; ADExtra is the public entry that pays the
             // doubled reward.
-            HolaAbtConfig<RewardVideoAbt>.Get("dailyDouble_video").CheckAndShowDailyDouble("dailyDouble_video");
+            NormetiaAbtConfig<RewardVideoAbt>.Get("dailyDouble_video").CheckAndShowDailyDouble("dailyDouble_video");
 
         }, ButtonAniType.shake, playSound: 118);
 

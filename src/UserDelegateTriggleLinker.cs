@@ -4,3 +4,7 @@ using DG.Tweening.Core.Enums;
 /// The linker that fired is passed along with its arguments.
 /// </summary>
 public delegate void UserDelegateLinkerFun(UserDelegateTriggleLinker triggleLinker, object[] args);
+
+public class UserDelegateTriggleLinker
+{
+}
