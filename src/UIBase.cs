@@ -14,16 +14,12 @@ public class UIBase : MonoBehaviour
 
     private List<Material> imageMaterials = new List<Material>();
 
-    /// <summary>
-    /// once: the button takes a single press, then stops being interactable.
-    /// </summary>
     protected void BindButton(string name, UnityAction action, ButtonAniType aniType = ButtonAniType.none, bool removeOld = false, bool once = false, int playSound = 0)
     {
-        BindButton(gameObject.FindChild<Button>(name), action, aniType, removeOld, once ? 1 : 0, playSound);
+        BindButton(gameObject.FindChild<Button>(name), action, aniType, removeOld, 0, playSound);
     }
 
     /// <summary>
-    /// times: presses the button takes before it stops being interactable, 0 for no limit.
     /// playSound: the click sound, Sounds/{playSound}; 0 plays none.
     /// </summary>
     protected void BindButton(Button button, UnityAction action, ButtonAniType aniType = ButtonAniType.none, bool removeOld = false, int times = 0, int playSound = 0)
@@ -31,11 +27,8 @@ public class UIBase : MonoBehaviour
         if (removeOld)
             button.onClick.RemoveAllListeners();
         Vector3 scale = button.transform.localScale;
-        int pressed = 0;
         button.onClick.AddListener(() =>
         {
-            if (times > 0 && ++pressed >= times)
-                button.interactable = false;
             if (aniType == ButtonAniType.shake)
             {
                 // Each shake ends on the scale the button had when bound, so quick presses don't add up.
