@@ -16,17 +16,16 @@ public static class Program
     {
         for (int i = 0; i < args.Length; i += 2)
         {
-            string value = i + 1 < args.Length ? args[i + 1] : null;
-            switch (value == null ? null : args[i])
+            switch (i + 1 < args.Length ? args[i] : null)
             {
                 case "--data":
-                    Application.persistentDataPath = value;
+                    Application.persistentDataPath = args[i + 1];
                     break;
                 case "--seed":
-                    UnityEngine.Random.InitState(int.Parse(value));
+                    UnityEngine.Random.InitState(int.Parse(args[i + 1]));
                     break;
                 case "--platform":
-                    Application.platform = Enum.Parse<RuntimePlatform>(value);
+                    Application.platform = Enum.Parse<RuntimePlatform>(args[i + 1]);
                     break;
                 default:
                     Console.Error.WriteLine("options: --data DIR --seed N --platform NAME");
@@ -149,38 +148,35 @@ public static class Program
         return false;
     }
 
+    /// <summary>
+    /// One line per object: a control's name, the non-empty texts on it (a button's also those of its
+    /// children), then its markers.
+    /// </summary>
     static void Show()
     {
         foreach (var panel in Screen())
         {
             Console.WriteLine("== " + panel.Key);
-            foreach (var go in panel.Value)
+            var told = new HashSet<GameObject>();
+            foreach (var go in panel.Value.Where(told.Add))
             {
-                var text = Get<Text>(go);
-                var button = Get<Button>(go);
                 var selectable = Get<Selectable>(go);
-                string line = "  ";
+                var texts = selectable is Button ? go.GetComponentsInChildren<Text>() : go.GetComponents<Text>();
+                told.UnionWith(texts.Select(t => t.gameObject));
+                var words = texts.Where(t => !string.IsNullOrEmpty(t.text)).Select(t => "\"" + t.text + "\"").ToList();
                 if (selectable != null)
                 {
-                    line += go.name + " ";
+                    words.Insert(0, go.name);
+                    words.Add(selectable is Button ? "[button]" : "[" + selectable.GetType().Name.ToLower() + " " + Value(selectable).ToString(CultureInfo.InvariantCulture) + "]");
+                    if (!selectable.interactable)
+                    {
+                        words.Add("[disabled]");
+                    }
                 }
-                if (text != null)
+                if (words.Count > 0)
                 {
-                    line += "\"" + text.text + "\" ";
+                    Console.WriteLine("  " + string.Join(" ", words));
                 }
-                if (button != null)
-                {
-                    line += "[button] ";
-                }
-                else if (selectable != null)
-                {
-                    line += "[" + selectable.GetType().Name.ToLower() + " " + Value(selectable).ToString(CultureInfo.InvariantCulture) + "] ";
-                }
-                if (selectable != null && !selectable.interactable)
-                {
-                    line += "[disabled]";
-                }
-                Console.WriteLine(line.TrimEnd());
             }
         }
     }
@@ -213,7 +209,7 @@ public static class Program
 
     static bool Reads(GameObject go, string name)
     {
-        return go.GetComponentsInChildren<Text>().Any(t => t.gameObject.activeInHierarchy && t.text == name);
+        return go.GetComponentsInChildren<Text>().Any(t => t.text == name);
     }
 
     static void Slide(string name, float value)
