@@ -28,7 +28,7 @@ public static class DirectoryEX
 
         foreach (var fileName in fileNames)
         {
-            string destFileName = saveDirPath + "\\" + Path.GetFileName(fileName);
+            string destFileName = Path.Combine(saveDirPath, Path.GetFileName(fileName));
             if (File.Exists(destFileName))
             {
                 continue;
@@ -40,7 +40,7 @@ public static class DirectoryEX
 
         foreach (var directoryName in directoryNames)
         {
-            Copy(directoryName, saveDirPath + "\\" + Path.GetFileName(directoryName));
+            Copy(directoryName, Path.Combine(saveDirPath, Path.GetFileName(directoryName)));
         }
     }
 }

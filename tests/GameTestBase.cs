@@ -39,6 +39,9 @@ public abstract class GameTestBase : IDisposable
     {
         Application.persistentDataPath = dataPath;
         EngineLoop.Reset();
+        // A new process starts with these statics cleared.
+        GamePanel.levelID = 0;
+        GamePanel.getStarCount = 0;
         UnityEngine.Random.InitState(seed);
         new GameObject("Launch").AddComponent<Launch>();
         EngineLoop.Run(0.5f);
@@ -90,6 +93,15 @@ public abstract class GameTestBase : IDisposable
         Wait(wait);
     }
 
+    /// <summary>
+    /// A press on a script's own button (grid cell, pool letter), as a tap on it.
+    /// </summary>
+    protected static void Press(Component target)
+    {
+        target.gameObject.GetComponents<Button>()[0].onClick.Invoke();
+        EngineLoop.Step();
+    }
+
     protected static string TextOf(PanelLogic panel, string name)
     {
         return panel.GetComponentsInChildren<Text>(true).First(t => t.gameObject.name == name).text;
@@ -98,6 +110,30 @@ public abstract class GameTestBase : IDisposable
     protected static bool Active(PanelLogic panel, string name)
     {
         return panel.transform.GetComponentsInChildren<Transform>(true).First(t => t.gameObject.name == name).gameObject.activeInHierarchy;
+    }
+
+    /// <summary>
+    /// What the game logs (to standard error, through Debug) while the action runs.
+    /// </summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter old = Console.Error;
+        var writer = new StringWriter();
+        Console.SetError(writer);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetError(old);
+        }
+        return writer.ToString();
+    }
+
+    protected static bool MusicPlaying()
+    {
+        return SoundControl.Instance.gameObject.GetComponents<AudioSource>().Any(s => s.loop && s.isPlaying);
     }
 
     protected static T Field<T>(object target, string name)
@@ -134,6 +170,22 @@ public abstract class GameTestBase : IDisposable
         return game;
     }
 
+    /// <summary>
+    /// The grid cells of a word on screen, in the word's order.
+    /// </summary>
+    protected static List<Letter> Cells(GamePanel game, string word)
+    {
+        return Field<DictionaryEx<string, List<Letter>>>(game, "answers")[word];
+    }
+
+    /// <summary>
+    /// The words of a level's kept layout, spaces taken out as on the grid.
+    /// </summary>
+    protected static List<string> SavedWords(int level)
+    {
+        return PlayerPrefs.GetString("LevelConfig" + level).Split(';').Skip(4).Select(w => w.Split(':')[0].Replace(" ", "")).ToList();
+    }
+
     protected static List<string> MainAnswers(GamePanel game)
     {
         return Field<List<string>>(game, "mainAnswers");
@@ -149,9 +201,7 @@ public abstract class GameTestBase : IDisposable
 
     protected static void TapLetter(GamePanel game, string letter)
     {
-        InputLetter il = Pool(game).First(l => l.answer == letter && !game.onAnswerLetter.Contains(l));
-        il.gameObject.GetComponents<Button>()[0].onClick.Invoke();
-        EngineLoop.Step();
+        Press(Pool(game).First(l => l.answer == letter && !game.onAnswerLetter.Contains(l)));
     }
 
     /// <summary>
@@ -159,8 +209,7 @@ public abstract class GameTestBase : IDisposable
     /// </summary>
     protected static void SolveSelected(GamePanel game)
     {
-        var cells = Field<List<Letter>>(game, "lastSelected");
-        foreach (string letter in cells.Where(l => string.IsNullOrEmpty(l.inputAnswer)).Select(l => l.currectletter).ToList())
+        foreach (string letter in Field<List<Letter>>(game, "lastSelected").Where(l => string.IsNullOrEmpty(l.inputAnswer)).Select(l => l.currectletter).ToList())
         {
             TapLetter(game, letter);
         }

@@ -222,6 +222,11 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (type.IsAbstract)
+            {
+                Debug.LogError("Cannot add abstract component " + type.Name);
+                return null;
+            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
