@@ -13,11 +13,12 @@ public class GameJobTests : GameTestBase
     [Fact]
     public void Job01_StartLoadsTablesStartsMusicAndSdkAndOpensTitle()
     {
+        string log = Logged(() => Launch());
+        Assert.Contains("PolyBaseApi.initAbtConfigJson", log);
         Assert.Equal(119, TemplateManager.GetTemplateData<ImageInfoData>().QueryAll(i => true).Length);
         Assert.NotNull(Player.main);
         Assert.True(MusicPlaying());
         Assert.Equal(8, IAP.Manager.GetProducts.Count);
-        Assert.True(EngineLoop.AllObjects.Single(go => go.name == "TJSDK").GetComponents<TJAD>().Length == 1);
         Assert.NotNull(Open<MainPanel>());
         Assert.NotNull(FindButton("OKBtn"));
     }

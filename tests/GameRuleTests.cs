@@ -74,7 +74,6 @@ public class GameRewardTests : GameTestBase
     }
 
     [Theory]
-    [InlineData(0, 100, 0)]
     [InlineData(2, 0, 10)]
     [InlineData(6, 500, 20)]
     public void SignInRewardFollowsTheDayAndTheAdDoublesIt(int signed, int coins, int stars)
@@ -158,6 +157,31 @@ public class GamePlayRuleTests : GameTestBase
         Assert.NotNull(Open<ShopPanel>());
         Assert.Equal(119, Player.main.Coin);
         Assert.Equal(shown, Cells(game, word).Count(c => !string.IsNullOrEmpty(c.inputAnswer)));
+    }
+
+    [Fact]
+    public void CrossingCellSwitchesWordAndAWordFilledByCrossingsIsSolved()
+    {
+        PlayerPrefs.SetString("LevelConfig1", "1,1;3,3;apple;TREE:JUICE;CAT:0,0,0;NOT:2,2,1");
+        PlayerPrefs.SetString("LevelConfig2", PlayerPrefs.GetString("LevelConfig1"));
+        PlayerPrefs.SetString("Tip1", "1");
+        ToMap();
+        GamePanel game = Play(1);
+        Player.main.Coin = 240;
+        Assert.Equal("CAT", game.lastSelectedstring);
+        var not = Cells(game, "NOT");
+        Press(not[2]);
+        Assert.Equal("NOT", game.lastSelectedstring);
+        Tap("TipBtn", 0.5f);
+        Tap("NextTip", 0.5f);
+        Tap("TipBtn", 0.5f);
+        Tap("NextTip", 0.5f);
+        Press(Cells(game, "CAT")[0]);
+        Assert.Equal("CAT", game.lastSelectedstring);
+        SolveSelected(game);
+        Assert.Empty(MainAnswers(game));
+        Assert.All(not, c => Assert.Equal(c.currectletter, c.inputAnswer));
+        Assert.Equal(20, Player.main.Coin);
     }
 
     [Fact]

@@ -22,10 +22,9 @@ public abstract class GameTestBase : IDisposable
         Launch();
     }
 
-    public virtual void Dispose()
+    public void Dispose()
     {
         EngineLoop.Reset();
-        Application.platform = RuntimePlatform.WindowsPlayer;
         if (Directory.Exists(dataPath))
         {
             Directory.Delete(dataPath, true);
@@ -35,14 +34,14 @@ public abstract class GameTestBase : IDisposable
     /// <summary>
     /// A new run on the same data folder: the scene is torn down and Launch starts it again.
     /// </summary>
-    protected void Launch(int seed = 1)
+    protected void Launch()
     {
         Application.persistentDataPath = dataPath;
         EngineLoop.Reset();
         // A new process starts with these statics cleared.
         GamePanel.levelID = 0;
         GamePanel.getStarCount = 0;
-        UnityEngine.Random.InitState(seed);
+        UnityEngine.Random.InitState(1);
         new GameObject("Launch").AddComponent<Launch>();
         EngineLoop.Run(0.5f);
     }
