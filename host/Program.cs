@@ -167,7 +167,7 @@ public static class Program
                 if (selectable != null)
                 {
                     words.Insert(0, go.name);
-                    words.Add(selectable is Button ? "[button]" : "[" + selectable.GetType().Name.ToLower() + " " + Value(selectable).ToString(CultureInfo.InvariantCulture) + "]");
+                    words.Add(selectable is Button ? "[button]" : "[" + selectable.GetType().Name.ToLower() + " " + ((ValueSelectable)selectable).value.ToString(CultureInfo.InvariantCulture) + "]");
                     if (!selectable.interactable)
                     {
                         words.Add("[disabled]");
@@ -179,11 +179,6 @@ public static class Program
                 }
             }
         }
-    }
-
-    static float Value(Selectable selectable)
-    {
-        return selectable is Slider slider ? slider.value : ((Scrollbar)selectable).value;
     }
 
     static void Tap(string[] words)
@@ -215,20 +210,13 @@ public static class Program
     static void Slide(string name, float value)
     {
         var target = Screen().SelectMany(p => p.Value).Where(go => go.name == name).Select(Get<Selectable>)
-            .FirstOrDefault(s => s is Slider || s is Scrollbar);
+            .OfType<ValueSelectable>().FirstOrDefault();
         if (target == null)
         {
             Console.WriteLine("slide: no slider or scrollbar " + name);
             return;
         }
-        if (target is Slider slider)
-        {
-            slider.value = value;
-        }
-        else
-        {
-            ((Scrollbar)target).value = value;
-        }
+        target.value = value;
         EngineLoop.Step();
     }
 }

@@ -156,8 +156,8 @@ namespace UnityEngine.UI
         public UnityEvent onClick { get; set; } = new UnityEvent();
     }
 
-    /// <summary>A value from 0 to 1; a change raises onValueChanged.</summary>
-    public class Slider : Selectable
+    /// <summary>What Slider and Scrollbar share: a value from 0 to 1; a change raises onValueChanged.</summary>
+    public abstract class ValueSelectable : Selectable
     {
         private float current;
 
@@ -176,23 +176,11 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>A value from 0 to 1; a change raises onValueChanged.</summary>
-    public class Scrollbar : Selectable
+    public class Slider : ValueSelectable
     {
-        private float current;
+    }
 
-        public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
-
-        public float value
-        {
-            get { return current; }
-            set
-            {
-                float old = current;
-                current = Math.Clamp(value, 0, 1);
-                if (current != old)
-                    onValueChanged.Invoke(current);
-            }
-        }
+    public class Scrollbar : ValueSelectable
+    {
     }
 }
