@@ -29,7 +29,7 @@ public static class DirectoryEX
         foreach (var fileName in fileNames)
         {
             string destFileName = Path.Combine(saveDirPath, Path.GetFileName(fileName));
-            if (File.Exists(destFileName))
+            if (!overwrite && File.Exists(destFileName))
             {
                 continue;
             }
@@ -40,7 +40,7 @@ public static class DirectoryEX
 
         foreach (var directoryName in directoryNames)
         {
-            Copy(directoryName, Path.Combine(saveDirPath, Path.GetFileName(directoryName)));
+            Copy(directoryName, Path.Combine(saveDirPath, Path.GetFileName(directoryName)), overwrite);
         }
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 public class LibraryUtilityTests : LibraryEngineTests
 {
     [Fact]
-    public void DirectoryCopyCopiesTheTreeAndKeepsFilesAlreadyThere()
+    public void DirectoryCopyKeepsFilesAlreadyThereUnlessOverwriting()
     {
         string source = Path.Combine(dataPath, "source");
         string dest = Path.Combine(dataPath, "dest");
@@ -25,6 +25,11 @@ public class LibraryUtilityTests : LibraryEngineTests
         Assert.Equal("b", File.ReadAllText(Path.Combine(dest, "b.txt")));
         Assert.Equal("c", File.ReadAllText(Path.Combine(dest, "sub", "deeper", "c.txt")));
         Assert.Equal(new[] { dest, source }, Directory.GetFileSystemEntries(dataPath).OrderBy(p => p));
+
+        File.WriteAllText(Path.Combine(source, "sub", "deeper", "c.txt"), "new c");
+        DirectoryEX.Copy(source, dest, true);
+        Assert.Equal("new a", File.ReadAllText(Path.Combine(dest, "a.txt")));
+        Assert.Equal("new c", File.ReadAllText(Path.Combine(dest, "sub", "deeper", "c.txt")));
     }
 
     [Fact]
