@@ -1373,8 +1373,8 @@ public partial class GamePanel : PanelLogic
             {
                 SoundControl.Instance.PlaySound("win");
             }
-            // Runs before the word is removed, so Count == 1 means this was the last main word.
-            if (mainAnswers.Count == 1)
+            // Runs before the word is removed, so for a main word Count == 1 means it was the last one.
+            if (!isExtraWords && mainAnswers.Count == 1)
             {
                 SoundControl.Instance.PlaySound("clear");
                 if (Player.main.MaxLevel > NormetiaAbtConfig<InsertAbt>.Get("levelClear_int").minLevel && !Player.Bo_NoAdv)

@@ -160,7 +160,7 @@ public class GamePlayRuleTests : GameTestBase
     }
 
     [Fact]
-    public void CrossingCellSwitchesWordAndAWordFilledByCrossingsIsSolved()
+    public void CrossingCellSwitchesWordAWordFilledByCrossingsIsSolvedAndABonusWordClearsNoLevel()
     {
         PlayerPrefs.SetString("LevelConfig1", "1,1;3,3;apple;TREE:JUICE;CAT:0,0,0;NOT:2,2,1");
         PlayerPrefs.SetString("LevelConfig2", PlayerPrefs.GetString("LevelConfig1"));
@@ -182,6 +182,16 @@ public class GamePlayRuleTests : GameTestBase
         Assert.Empty(MainAnswers(game));
         Assert.All(not, c => Assert.Equal(c.currectletter, c.inputAnswer));
         Assert.Equal(20, Player.main.Coin);
+
+        // Replayed: a bonus word solved while one main word is left is no level clear.
+        Wait(2);
+        Tap("CancelReSpin", 1.5f);
+        game = Play(1);
+        Press(Cells(game, "NOT")[0]);
+        SolveSelected(game);
+        Press(Cells(game, "TREE")[0]);
+        Assert.DoesNotContain("levelClear_int", Logged(() => SolveSelected(game)));
+        Assert.Equal(new[] { "CAT" }, MainAnswers(game));
     }
 
     [Fact]
