@@ -1,6 +1,7 @@
 using UnityEngine;
 using VELMENEX.SDK.AmazonIapV2;
 using Account = VELMENEX.DevKit.PlayerSetting.Account;
+using Apple = VELMENEX.SDK.ApplePurchase;
 using IAP = VELMENEX.DevKit.PlayerSetting.IAP;
 
 /// <summary>
@@ -36,9 +37,18 @@ public class Launch : MonoBehaviour
         sdk.AddComponent<TJAndroid>();
         sdk.AddComponent<Account.Manager>().visitor = true;
         sdk.AddComponent<IAP.Manager>().dataList = Products;
-        sdk.AddComponent<Manager>();
-        sdk.AddComponent<OPurchase>();
-        sdk.AddComponent<OQueryAll>();
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            sdk.AddComponent<Apple.Manager>();
+            sdk.AddComponent<Apple.OPurchase>();
+            sdk.AddComponent<Apple.OQueryAll>();
+        }
+        else
+        {
+            sdk.AddComponent<Manager>();
+            sdk.AddComponent<OPurchase>();
+            sdk.AddComponent<OQueryAll>();
+        }
         sdk.SetActive(true);
 
         new GameObject("SoundControl").AddComponent<SoundControl>().Init();

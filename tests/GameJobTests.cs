@@ -21,6 +21,11 @@ public class GameJobTests : GameTestBase
         Assert.Equal(8, IAP.Manager.GetProducts.Count);
         Assert.NotNull(Open<MainPanel>());
         Assert.NotNull(FindButton("OKBtn"));
+
+        Assert.IsType<VELMENEX.SDK.AmazonIapV2.OPurchase>(VELMENEX.DevKit.TJDK.GetComponent<IAP.APurchase>());
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        Launch();
+        Assert.IsType<VELMENEX.SDK.ApplePurchase.OPurchase>(VELMENEX.DevKit.TJDK.GetComponent<IAP.APurchase>());
     }
 
     [Fact]
