@@ -153,9 +153,7 @@ public class LevelData
     /// </summary>
     public string BuildOffsetInfo()
     {
-        // Uses the current culture's float format, so a decimal comma would clash with the ','
-        // separator.
-        return offset.x + "," + offset.y;
+        return UtilTools.Vector2String(offset);
     }
 
     /// <summary>

@@ -38,6 +38,10 @@ public class LoadingPanel : PanelLogic
         var left = leftCloud.DOAnchorPosX(-600, 0.4f).SetEase(Ease.InCubic);
         var right = rightCloud.DOAnchorPosX(600, 0.4f).SetEase(Ease.InCubic).OnComplete(() =>
         {
+            if (closeAct != null)
+            {
+                closeAct();
+            }
             HideSelf();
         });
     }

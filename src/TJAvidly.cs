@@ -8,6 +8,8 @@ public class TJAvidly : MonoBehaviour
 {
 	private static string _id;
 
+	private static bool _top;
+
 	private static Action closeLastBanner = null;
 
 	private void Start()
@@ -38,6 +40,7 @@ public class TJAvidly : MonoBehaviour
 				PolyBaseApi.showBannerAdAtBottom(id);
 			}
 			_id = id;
+			_top = top;
 			TJAvidly.closeLastBanner += RemoveBannerAdAt;
 			Debug.Log("showBanner = " + id);
 		}
@@ -51,7 +54,14 @@ public class TJAvidly : MonoBehaviour
 
 	private static void RemoveBannerAdAt()
 	{
-		PolyBaseApi.hideBannerAdAtBottom();
+		if (_top)
+		{
+			PolyBaseApi.hideBannerAdAtTop();
+		}
+		else
+		{
+			PolyBaseApi.hideBannerAdAtBottom();
+		}
 	}
 
 	public static bool IsInterstitialReady(string id)

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// data keeps rows in file order, and dataMap indexes them by key after Init. T must implement
 /// ITemplate&lt;K&gt;, which InitInternal casts to.
 /// </summary>
-public class TemplateDict<K, T> : TemplateData
+public class TemplateDict<K, T> : TemplateData where T : class
 {
     public T[] data;
     private Dictionary<K, T> dataMap = new Dictionary<K, T>();
@@ -49,6 +49,7 @@ public class TemplateDict<K, T> : TemplateData
     /// </summary>
     public override void BuildIni(string text)
     {
+        InstanceDic = this;
         List<T> dataList = new List<T>();
         if (text.Contains("="))  //用以区分文档内容是否有等号
         {
@@ -172,7 +173,7 @@ public class TemplateDict<K, T> : TemplateData
         return ret;
     }
 
-    public T[] GetAll()
+    public override T[] GetAll()
     {
         return this.data;
     }

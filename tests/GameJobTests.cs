@@ -39,6 +39,11 @@ public class GameJobTests : GameTestBase
         Assert.NotNull(Open<LevelPanel>());
         Wait(0.5f);
         Assert.Null(UIManager.GetPanelScript<LoadingPanel>());
+        bool parted = false;
+        UIManager.CreatePanel<LoadingPanel>(true, (System.Action)(() => Open<LoadingPanel>().ClosePanel(() => parted = true)));
+        Wait(1);
+        Assert.True(parted);
+        Assert.Null(UIManager.GetPanelScript<LoadingPanel>());
 
         Launch();
         UIManager.CreatePanel<StartPanel>();
@@ -237,6 +242,8 @@ public class GameJobTests : GameTestBase
         GamePanel game = Play(1);
         Assert.Contains("TJGA T0O levelClear_int", Logged(() => SolveAll(game)));
         Assert.Contains("TJGA T0O exit_int", Logged(() => Tap("CancelReSpin", 1.5f)));
+        TJAvidly.ShowBanner(true, "banner", true);
+        Assert.Contains("PolyBaseApi.hideBannerAdAtTop", Logged(() => TJAvidly.ShowBanner(false)));
 
         Application.platform = RuntimePlatform.Android;
         Launch();

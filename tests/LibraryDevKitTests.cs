@@ -77,9 +77,13 @@ public class LibraryDevKitTests : LibraryEngineTests
         Assert.Equal(new[] { "0", "1:5", "2:5x", "3:5xTrue", "4:5xTruec" }, ran);
 
         cbi.Set(EventType.成功, () => ran.Add("set"));
+        cbi.Add(null, () => ran.Add("null"));
+        cbi.Add<int>(null, a => ran.Add("null:" + a));
         ran.Clear();
         cbi.Run(EventType.成功);
-        Assert.Equal(new[] { "set" }, ran);
+        cbi.Run(null);
+        cbi.Run<int>(null, 1);
+        Assert.Equal(new[] { "set", "null", "null:1" }, ran);
     }
 
     [Fact]
@@ -220,10 +224,12 @@ public class LibraryDevKitTests : LibraryEngineTests
         Assert.ThrowsAny<TypeLoadException>(() => AppleManager.Purchase(Track("sku.coins", events)));
         string failed = CallbackManager.Set(Track("sku.coins", events).cbi);
         string bought = CallbackManager.Set(Track("sku.coins", events).cbi);
+        string erred = CallbackManager.Set(Track("sku.coins", events).cbi);
         apple.TJApplePurchase_OnCallback(failed + "|SKPaymentTransactionStatePurchasing");
         apple.TJApplePurchase_OnCallback(failed + "|SKPaymentTransactionStateFailed");
         apple.TJApplePurchase_OnCallback(bought + "|SKPaymentTransactionStatePurchased");
-        Assert.Equal(new[] { "失败", "结束", "统计", "成功", "结束" }, events);
+        apple.TJApplePurchase_OnCallback(erred + "|Purchase|Error");
+        Assert.Equal(new[] { "失败", "结束", "统计", "成功", "结束", "错误", "结束" }, events);
 
         List<Data> restored = null;
         var query = new Param();

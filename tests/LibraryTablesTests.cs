@@ -82,7 +82,7 @@ public class LibraryTablesTests : LibraryEngineTests
         Assert.Equal(new[] { "RAIN", "SNOW" }, table.GetTemplate(2).GetRandom2Word().OrderBy(w => w));
 
         table.Build(new TextAsset("<Object><Property ID=\"9\" Words=\"FOG;DEW\"/></Object>"));
-        Assert.Single(table.GetAll());
+        Assert.Single(((TemplateData)table).GetAll());
         Assert.True(table.HasTemplate(1));
         Assert.False(table.HasTemplate(9));
         table.Init();
@@ -97,6 +97,7 @@ public class LibraryTablesTests : LibraryEngineTests
     {
         var table = new TemplateDict<string, TxtTemplate>();
         table.BuildIni(text);
+        Assert.Equal(rows.Split('|').Length, table.GetData().Count());
         table.Init();
 
         Assert.Equal(rows, string.Join("|", table.GetAll().Select(row => row.Key + ":" + row.Value)));
@@ -178,7 +179,16 @@ public class LibraryTablesTests : LibraryEngineTests
         data.wordPos = new List<WordPos> { new WordPos(new Vector2(1, 2), true), new WordPos(new Vector2(3, 0), false) };
         Assert.Equal("1,2,0;3,0,1", data.BuildPosInfo());
         data.offset = new Vector2(0.5f, -1);
-        Assert.Equal("0.5,-1", data.BuildOffsetInfo());
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("0.5,-1", data.BuildOffsetInfo());
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
         data.width = 5;
         data.height = 7;
         Assert.Equal("5,7", data.BuildSize());

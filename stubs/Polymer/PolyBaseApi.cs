@@ -38,6 +38,11 @@ namespace Polymer
             Debug.Log("PolyBaseApi.hideBannerAdAtBottom");
         }
 
+        public static void hideBannerAdAtTop()
+        {
+            Debug.Log("PolyBaseApi.hideBannerAdAtTop");
+        }
+
         public static bool isInterstitialReady(string placementId)
         {
             return false;

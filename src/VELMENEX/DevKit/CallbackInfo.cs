@@ -21,6 +21,7 @@ namespace VELMENEX.DevKit
 
         public void Set(object key, Action value)
         {
+            if (key == null) key = string.Empty;
             callbacks[key] = value;
         }
 
@@ -57,6 +58,7 @@ namespace VELMENEX.DevKit
 
         public void Set<T>(object key, Action<T> value)
         {
+            if (key == null) key = string.Empty;
             callbacks1[key] = value;
         }
 
@@ -93,6 +95,7 @@ namespace VELMENEX.DevKit
 
         public void Set<T1, T2>(object key, Action<T1, T2> value)
         {
+            if (key == null) key = string.Empty;
             callbacks2[key] = value;
         }
 
@@ -129,6 +132,7 @@ namespace VELMENEX.DevKit
 
         public void Set<T1, T2, T3>(object key, Action<T1, T2, T3> value)
         {
+            if (key == null) key = string.Empty;
             callbacks3[key] = value;
         }
 
@@ -165,6 +169,7 @@ namespace VELMENEX.DevKit
 
         public void Set<T1, T2, T3, T4>(object key, Action<T1, T2, T3, T4> value)
         {
+            if (key == null) key = string.Empty;
             callbacks4[key] = value;
         }
 

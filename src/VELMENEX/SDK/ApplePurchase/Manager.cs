@@ -43,6 +43,8 @@ namespace VELMENEX.SDK.ApplePurchase
                         switch (rs[2])
                         {
                             case "Error":
+                                CallbackManager.Get(cbk).Run(EventType.错误);
+                                CallbackManager.Get(cbk).Run(EventType.结束);
                                 break;
                         }
                     }
