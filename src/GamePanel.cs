@@ -365,7 +365,7 @@ public partial class GamePanel : PanelLogic
                 float dur = UnityEngine.Random.Range(0.4f, 0.8f);
                 // The count target is read when each tween starts, so callers must have added the
                 // coins by then.
-                DOTween.To(() => tempScore, x => tempScore = x, Player.main.Coin + 20, 0.4f).SetEase(Ease.InCubic).OnUpdate(() =>
+                DOTween.To(() => tempScore, x => tempScore = x, Player.main.Coin, 0.4f).SetEase(Ease.InCubic).OnUpdate(() =>
                 {
                     CoinText.text = tempScore.ToString();
                 }).OnComplete(() =>
@@ -1051,6 +1051,9 @@ public partial class GamePanel : PanelLogic
     /// </summary>
     void RebuildByDifficulty(int difficulty)
     {
+        TimerManager.Destroy("delayLoading");
+        if (_loopCreate != null)
+            StopCoroutine(_loopCreate);
         foreach (GameObject go in level)
         {
             Destroy(go);
@@ -1072,7 +1075,8 @@ public partial class GamePanel : PanelLogic
         {
             return II.Name == imageID;
         });
-        StartCoroutine(LoopCreate(imageInfo.ID, difficulty, false));
+        _loopCreate = LoopCreate(imageInfo.ID, difficulty, false);
+        StartCoroutine(_loopCreate);
     }
 
     public bool CheckInAnswers(string word)

@@ -163,6 +163,7 @@ public class GoldRewardPanel : PanelLogic
     public override void Close(bool pushSelf = true)
     {
         base.Close(pushSelf);
+        Player.main.starChange.RemoveCalls(onStarChange);
     }
 
     public void CloseScene()

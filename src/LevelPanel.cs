@@ -52,7 +52,7 @@ public class LevelPanel : PanelLogic
 
         CoinPrefab = gameObject.FindChild("CoinPrefab");
 
-        coinTarget = gameObject.FindChild("CoinPrefab");
+        coinTarget = gameObject.FindChild("CoinText");
 
         ScrollbarVertical = gameObject.FindChild<Scrollbar>("Scrollbar Vertical");
 
@@ -399,9 +399,9 @@ public class LevelPanel : PanelLogic
             {
                 float during = Random.Range(0.4f, 0.8f);
 
-                // Each coin tweens the shown number from the current display toward Coin + 20; the
+                // Each coin tweens the shown number from the current display toward Coin; the
                 // display is settled to the real Coin once the tenth tween completes.
-                DOTween.To(() => tempScore, x => tempScore = x, Player.main.Coin + 20, 0.4f).SetEase(Ease.InCubic).OnUpdate(() =>
+                DOTween.To(() => tempScore, x => tempScore = x, Player.main.Coin, 0.4f).SetEase(Ease.InCubic).OnUpdate(() =>
                 {
                     CoinText.text = tempScore.ToString();
 

@@ -234,8 +234,8 @@ public class SignInPanel : PanelLogic
 
     }
     /// <summary>
-    /// Slot state is judged against SignDay % 7. For example, with SignDay 9 and today not yet
-    /// signed, 9 % 7 = 2: slots 0 and 1 are signed and slot 2 is signable.
+    /// Before today is signed, slot state is judged against SignDay % 7. For example, with SignDay 9
+    /// and today not yet signed, 9 % 7 = 2: slots 0 and 1 are signed and slot 2 is signable.
     /// </summary>
     private SignInPanel.DayState CheckDayState(int index)
     {
@@ -250,9 +250,9 @@ public class SignInPanel : PanelLogic
         }
         else //今天已经签到过了
         {
-            // Once today is signed, the slot just taken falls below SignDay % 7. When that value
-            // wraps to 0 after a full week, no slot shows as signed.
-            if (index < Player.main.SignDay % 7)
+            // Once today is signed, the slot just taken falls below the day's place in its week
+            // (1 to 7), so on the seventh day all seven show as signed.
+            if (index < (Player.main.SignDay - 1) % 7 + 1)
                 return SignInPanel.DayState.signed;
             else
                 return SignInPanel.DayState.canNotSign;
@@ -268,7 +268,7 @@ public class SignInPanel : PanelLogic
         if (Player.main.CheckTodaySignInState() == false)
             return index + 1;
         else
-            return index;
+            return (Player.main.SignDay - 1) % 7 + 1;
     }
 
     protected override void OnOpen(object[] showParams)

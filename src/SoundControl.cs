@@ -59,7 +59,7 @@ public class SoundControl : MonoBehaviour
 
     public void SetBGPitch(float _pitch = 0)
     {
-        if (Player.main.SoundOpen == 1)
+        if (Player.main.MusicOpen == 1)
             return;
         if (null == BG)
             return;
