@@ -6,12 +6,12 @@ using Xunit;
 using IAP = VELMENEX.DevKit.PlayerSetting.IAP;
 
 /// <summary>
-/// One test for each of the game's jobs (JOBS.md 1-14), run from Launch as the host runs them.
+/// One test for each thing the game offers a player, run from Launch as the host runs them.
 /// </summary>
 public class GameJobTests : GameTestBase
 {
     [Fact]
-    public void Job01_StartLoadsTablesStartsMusicAndSdkAndOpensTitle()
+    public void StartLoadsTablesStartsMusicAndSdkAndOpensTitle()
     {
         string log = Logged(() => Launch());
         Assert.Contains("PolyBaseApi.initAbtConfigJson", log);
@@ -29,7 +29,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job02_TitleGoesToLevelMapBehindClouds()
+    public void TitleGoesToLevelMapBehindClouds()
     {
         Tap("OKBtn");
         Assert.NotNull(Open<LoadingPanel>());
@@ -53,7 +53,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job03_LevelMapShowsLocksStarsCountersAndItsButtons()
+    public void LevelMapShowsLocksStarsCountersAndItsButtons()
     {
         PlayerPrefs.SetInt("PICMaxLevel", 3);
         PlayerPrefs.SetInt("LevelStar2:0", 1);
@@ -92,7 +92,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job04_PlayLevelOneToTheEnd()
+    public void PlayLevelOneToTheEnd()
     {
         ToMap();
         int coins = Player.main.Coin;
@@ -140,7 +140,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job05_HintsCostCoinsAndFirstBuildGivesFreeOnes()
+    public void HintsCostCoinsAndFirstBuildGivesFreeOnes()
     {
         ToMap();
         GamePanel game = Play(1);
@@ -167,7 +167,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job06_PaidSkipOnTheNewestLevel()
+    public void PaidSkipOnTheNewestLevel()
     {
         ToMap();
         GamePanel game = Play(1);
@@ -183,7 +183,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job07_OtherDifficultyAndEnlargedPicture()
+    public void OtherDifficultyAndEnlargedPicture()
     {
         ToMap();
         GamePanel game = Play(1);
@@ -206,7 +206,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job08_AdRewardsOnDesktop()
+    public void AdRewardsOnDesktop()
     {
         ToMap();
         GamePanel game = Play(1);
@@ -236,7 +236,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job08_InterstitialsOnLevelClearAndExitAndWakeUp()
+    public void InterstitialsOnLevelClearAndExitAndWakeUp()
     {
         ToMap();
         GamePanel game = Play(1);
@@ -252,7 +252,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job09_ShopCreditsOnlyWhatBillingSaysIsPaid()
+    public void ShopCreditsOnlyWhatBillingSaysIsPaid()
     {
         ToMap(false);
         Tap("AddCoinBtn", 0.5f);
@@ -284,7 +284,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job10_SettingsSwitchSoundAndMusicAndLeaveAGame()
+    public void SettingsSwitchSoundAndMusicAndLeaveAGame()
     {
         ToMap();
         Play(1);
@@ -311,7 +311,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job11_DailySignInOncePerDayDoubledByAnAd()
+    public void DailySignInOncePerDayDoubledByAnAd()
     {
         ToMap(false);
         SignInPanel sign = Open<SignInPanel>();
@@ -331,7 +331,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job12_GoldRewardStakesSpinsAndPays()
+    public void GoldRewardStakesSpinsAndPays()
     {
         Player.main.Star = 15;
         ToMap();
@@ -354,7 +354,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job13_PopUpsOpenAndClose()
+    public void PopUpsOpenAndClose()
     {
         UIManager.CreatePanel<TipPanel>(true, "Hello");
         Assert.Equal("Hello", TextOf(Open<TipPanel>(), "Text"));
@@ -380,7 +380,7 @@ public class GameJobTests : GameTestBase
     }
 
     [Fact]
-    public void Job14_ProgressIsKeptBetweenRuns()
+    public void ProgressIsKeptBetweenRuns()
     {
         ToMap();
         GamePanel game = Play(1);
