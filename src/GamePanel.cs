@@ -355,7 +355,7 @@ public partial class GamePanel : PanelLogic
         SoundControl.Instance.PlaySound("purchase_complete");
         for (int i = 0; i < 10; i++)
         {
-            GameObject go = GameObject.Instantiate(CoinPrefab) as GameObject;
+            GameObject go = GameObject.Instantiate(CoinPrefab);
             go.gameObject.SetActive(true);
             go.transform.AttachTo(this.transform);
             go.transform.position = startPos;
@@ -867,7 +867,7 @@ public partial class GamePanel : PanelLogic
             totleMainAnswers.Add(words[i].letters);
             if (words[i].spaceIndex != 0)
             {
-                GameObject go = GameObject.Instantiate(letterLine, gameRoot.transform) as GameObject;
+                GameObject go = GameObject.Instantiate(letterLine, gameRoot.transform);
                 if (words[i].ish)
                 {
                     // The divider sits half a step (24.5) before the cell at spaceIndex, between
@@ -898,7 +898,7 @@ public partial class GamePanel : PanelLogic
                 // wins; Letter then tracks both words.
                 if (!answerDic.ContainsKey(v2))
                 {
-                    go = GameObject.Instantiate(letterPrefab, gameRoot.transform) as GameObject;
+                    go = GameObject.Instantiate(letterPrefab, gameRoot.transform);
                     level.Add(go);
                     answerDic.Add(v2, go);
                 }

@@ -445,7 +445,7 @@ public class GoldRewardPanel : PanelLogic
         var count = 0;
         for (int i = 0; i < 20; i++)
         {
-            GameObject go = Instantiate(coinPrefab, coinFactory1) as GameObject;
+            GameObject go = Instantiate(coinPrefab, coinFactory1);
             go.gameObject.SetActive(true);
             RectTransform coinRect = go.transform as RectTransform;
             coinRect.anchoredPosition3D = new Vector3(

@@ -401,7 +401,7 @@ BindButton(removeAD, delegate
         int coinCount = 0;
         for (int i = 0; i < level; i++)
         {
-            GameObject coin = GameObject.Instantiate(coinPrefab) as GameObject;
+            GameObject coin = GameObject.Instantiate(coinPrefab);
             coin.gameObject.SetActive(true);
             coin.transform.AttachTo(transform);
             coin.transform.position = coinFactory.transform.position;

@@ -36,7 +36,7 @@ public static class UIManager
             string name = typeof(T).Name;
             ResourceManager.LoadGameObject(ResourceDefine.UIPath + name, prefab =>
             {
-                GameObject go = GameObject.Instantiate(prefab, Root) as GameObject;
+                GameObject go = GameObject.Instantiate(prefab, Root);
                 go.name = name;
                 panel = go.AddComponent<T>();
                 // Listed before Init, since OnInit may open other panels that look for it.

@@ -52,7 +52,7 @@ namespace MiteTo.Dralatra.Templates
                             TemplateData data = (TemplateData)args[0];
                             string keyName = data.name;
                             CacheObjects.PushForeverCache(keyName, data);
-                            Type key = ((object)data).GetType();
+                            Type key = data.GetType();
                             // The first table of each type is the one registered. Later tables of
                             // the same type are still cached by name and initialised.
                             if (!TemplateManager.TemplateDataDic.ContainsKey(key))
