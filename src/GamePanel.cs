@@ -436,8 +436,7 @@ public partial class GamePanel : PanelLogic
             // have at least two characters.
             string tempst = imageID[0] + "" + imageID[1];
             Debug.Log("tempst:" + tempst);
-            bool bo = true;
-            bo = TemplateManager.GetTemplateData<ImageInfoData>().GetTemplate(index).Name.StartsWith(tempst);
+            bool bo = TemplateManager.GetTemplateData<ImageInfoData>().GetTemplate(index).Name.StartsWith(tempst);
             while (bo)
             {
                 index = UnityEngine.Random.Range(1, 120);
@@ -831,13 +830,9 @@ public partial class GamePanel : PanelLogic
             Destroy(go);
         }
 
-        answers = null;
         answers = new DictionaryEx<string, List<Letter>>();
-        answerDic = null;
         answerDic = new Dictionary<Vector2, GameObject>();
-        mainAnswers = null;
         mainAnswers = new List<string>();
-        totleMainAnswers = null;
         totleMainAnswers = new List<string>();
         // Scales so the grid fits 13 by 9 cells at full size, using the smaller ratio. For example
         // a 10 by 12 grid gives min(1.3, 0.75) = 0.75.
@@ -1428,8 +1423,7 @@ public partial class GamePanel : PanelLogic
 
     public void CheckCompleteStar()
     {
-        bool bo = mainAnswers.Count == 0;
-        if (bo)
+        if (mainAnswers.Count == 0)
         {
             // Key ":0" is the completion star, so this reward is given once per level.
             if (PlayerPrefs.GetInt("LevelStar" + levelID + ":" + 0) == 0)

@@ -193,7 +193,6 @@ public class ImageInfo : ITemplate<int>
                 }
             }
         } while (answers.Count < totle);
-        others = null;
         return answers;
     }
 

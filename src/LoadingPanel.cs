@@ -35,8 +35,8 @@ public class LoadingPanel : PanelLogic
     public void ClosePanel(System.Action closeAct = null)
     {
         // Both clouds slide out together; the panel hides when the right one finishes.
-        var left = leftCloud.DOAnchorPosX(-600, 0.4f).SetEase(Ease.InCubic);
-        var right = rightCloud.DOAnchorPosX(600, 0.4f).SetEase(Ease.InCubic).OnComplete(() =>
+        leftCloud.DOAnchorPosX(-600, 0.4f).SetEase(Ease.InCubic);
+        rightCloud.DOAnchorPosX(600, 0.4f).SetEase(Ease.InCubic).OnComplete(() =>
         {
             if (closeAct != null)
             {

@@ -33,15 +33,8 @@ public class PluginXmlUtil
     {
         MemoryStream Stream = new MemoryStream();
         XmlSerializer xml = new XmlSerializer(type);
-        try
-        {
-            //序列化对象  
-            xml.Serialize(Stream, obj);
-        }
-        catch (InvalidOperationException)
-        {
-            throw;
-        }
+        //序列化对象  
+        xml.Serialize(Stream, obj);
         // Rewind before reading, or the reader starts at the end and returns an empty string.
         Stream.Position = 0;
         StreamReader sr = new StreamReader(Stream);

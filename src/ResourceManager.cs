@@ -21,12 +21,10 @@ public class ResourceManager
     /// </summary>
     public static void LoadRes(string path, Action<object[]> callback)
     {
+        var temp = Resources.Load(path);
+        if (temp != null)
         {
-            var temp = Resources.Load(path);
-            if (temp != null)
-            {
-                callback(new object[] { temp });
-            }
+            callback(new object[] { temp });
         }
     }
 }

@@ -378,13 +378,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             TJGA.T0R(i, result, "maxTimes");
             return;
         }
-        // cbi is always null here, so a new CallbackInfo is always created and the check below
-        // always passes.
-        CallbackInfo cbi = null;
-        if (cbi == null)
-        {
-            cbi = new CallbackInfo();
-        }
+        CallbackInfo cbi = new CallbackInfo();
         cbi.Add(EventType.发放奖励, () =>
         {
             // action is called without a null check; the caller must pass one.

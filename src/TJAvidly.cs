@@ -146,8 +146,7 @@ public class TJAvidly : MonoBehaviour
 
 	private static void RunResult()
 	{
-		UPConstant.UPAccessPrivacyInfoStatusEnum upAccessPrivacyInfoStatusEnum = PolyBaseApi.getAccessPrivacyInfoStatus();
-		if (upAccessPrivacyInfoStatusEnum == UPConstant.UPAccessPrivacyInfoStatusEnum.UPAccessPrivacyInfoStatusAccepted)
+		if (PolyBaseApi.getAccessPrivacyInfoStatus() == UPConstant.UPAccessPrivacyInfoStatusEnum.UPAccessPrivacyInfoStatusAccepted)
 		{
 			GDPR.RunCallback(result: true);
 		}

@@ -59,7 +59,6 @@ public class WinPanel : PanelLogic
             TimerManager.AddDelayTimer("waitCloseLevelClear", 0.3f, args =>
             {
                 HideSelf();
-                var panel = UIManager.GetPanelScript<GamePanel>();
             });
         });
     }

@@ -61,19 +61,12 @@ namespace VELMENEX.SDK.ApplePurchase
 
                         foreach (var item in QueryCallbackList)
                         {
-                            try
+                            var pds = new List<string>();
+                            foreach (var item2 in RestoreProductList)
                             {
-                                var pds = new List<string>();
-                                foreach (var item2 in RestoreProductList)
-                                {
-                                    pds.Add(item2);
-                                }
-                                item(pds);
+                                pds.Add(item2);
                             }
-                            catch (Exception)
-                            {
-                                throw;
-                            }
+                            item(pds);
                         }
                         RestoreProductList.Clear();
                         QueryCallbackList.Clear();
