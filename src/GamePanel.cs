@@ -613,8 +613,8 @@ public partial class GamePanel : PanelLogic
             string[] lines = tempWord[1].Split(new char[] { ',' });
             currentData.width = UtilTools.IntParse(lines[0]);
             currentData.height = UtilTools.IntParse(lines[1]);
-            BindImage("TargetImage", "Image/" + tempWord[2], false);
-            BindImage(targetImage2, "Image/" + tempWord[2]);
+            BindImage("TargetImage", ResourceDefine.Image + tempWord[2], false);
+            BindImage(targetImage2, ResourceDefine.Image + tempWord[2]);
             imageID = tempWord[2];
             // extraWords[0] and [1] are used later without a length check, so the saved field must
             // contain the ":".
@@ -800,8 +800,8 @@ public partial class GamePanel : PanelLogic
                 words = nextWords;
                 currentData = nextData;
 
-                BindImage("TargetImage", "Image/" + imageInfo.Name, false);
-                BindImage(targetImage2, "Image/" + imageInfo.Name);
+                BindImage("TargetImage", ResourceDefine.Image + imageInfo.Name, false);
+                BindImage(targetImage2, ResourceDefine.Image + imageInfo.Name);
                 CreatGameobjs();
                 next = true;
                 Build();

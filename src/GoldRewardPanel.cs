@@ -193,9 +193,7 @@ public class GoldRewardPanel : PanelLogic
         if (temp > Player.main.Coin)
         {
             temp = Player.main.Coin;
-            // The divisor is a literal 500 rather than maxGold, so the clamp only lines up while
-            // maxGold stays 500.
-            _slider.value = temp / 500.0f;
+            _slider.value = temp / (float)maxGold;
             value = _slider.value;
         }
 
