@@ -642,12 +642,11 @@ public partial class GamePanel : PanelLogic
     ImageInfo imageInfo;
     /// <summary>
     /// Keeps calling Create until a layout fits. It shuffles the word order between tries, and
-    /// after 200 tries it draws new answers. LevelID here is an image template index, not a level
-    /// number.
+    /// after 200 tries it draws new answers.
     /// </summary>
-    public IEnumerator LoopCreate(int LevelID, int difficulty, bool randomDifficulty = true)
+    public IEnumerator LoopCreate(int imageIndex, int difficulty, bool randomDifficulty = true)
     {
-        imageInfo = TemplateManager.GetTemplateData<ImageInfoData>().GetTemplate(LevelID);
+        imageInfo = TemplateManager.GetTemplateData<ImageInfoData>().GetTemplate(imageIndex);
         nextData = new LevelData();
         if (randomDifficulty)
         {
@@ -1617,13 +1616,13 @@ public partial class GamePanel : PanelLogic
         foreach (string str in temp)
         {
             List<Letter> list = answers[str];
-            int starCount = 0;
+            int pIndex = 0;
             foreach (Letter l in list)
             {
                 l.inputAnswer = l.currectletter;
                 l.SetState(Letter.LetterState.hasAnswer);
-                l.PlaySuccess(starCount);
-                starCount++;
+                l.PlaySuccess(pIndex);
+                pIndex++;
             }
             answers.Remove(str);
             mainAnswers.Remove(str);

@@ -452,7 +452,7 @@ public class GoldRewardPanel : PanelLogic
             coinRect.DOLocalMoveY(-0.1f, UnityEngine.Random.Range(1, 1.4f)).OnComplete(()=> 
             {
                 go.transform.SetParent(coinFactory2);
-                var _tag = UnityEngine.Random.Range(0.4f, 0.8f);
+                var moveTime = UnityEngine.Random.Range(0.4f, 0.8f);
                 DOTween.To(() => tempScore, x => tempScore = x, Player.main.Coin, 0.4f).SetEase(Ease.InCubic).
                 OnUpdate(() =>
                 {
@@ -462,8 +462,8 @@ public class GoldRewardPanel : PanelLogic
                 {
                     CoinText.text = Player.main.Coin.ToString();
                 }).SetDelay(0.4f);
-                go.transform.DOScale(0.5f, _tag);
-                go.transform.DOMove(coinTarget.position, _tag).OnComplete(() => 
+                go.transform.DOScale(0.5f, moveTime);
+                go.transform.DOMove(coinTarget.position, moveTime).OnComplete(() => 
                 {
                     // The panel closes once all 20 coins have reached the target.
                     count++;

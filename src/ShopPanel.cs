@@ -391,7 +391,7 @@ BindButton(removeAD, delegate
 
     }
 
-    public IEnumerator PlayCoinGetAni(int level = 10)
+    public IEnumerator PlayCoinGetAni(int coinNum = 10)
     {
         int tempScore = Player.main.Coin;
         coinFactory.GetComponent<Image>().DOFade(0, 0.2f);
@@ -399,7 +399,7 @@ BindButton(removeAD, delegate
 
         SoundControl.Instance.PlaySound("purchase_complete1");
         int coinCount = 0;
-        for (int i = 0; i < level; i++)
+        for (int i = 0; i < coinNum; i++)
         {
             GameObject coin = GameObject.Instantiate(coinPrefab);
             coin.gameObject.SetActive(true);

@@ -291,10 +291,10 @@ public class SignInPanel : PanelLogic
         StarText.text = Player.main.Star.ToString();
     }
     /// <summary>
-    /// level is the number of coins spawned. Each coin bursts to a random point within ±0.5 x and
+    /// coinNum is the number of coins spawned. Each coin bursts to a random point within ±0.5 x and
     /// ±1 y, then flies to coinTarget at half scale.
     /// </summary>
-    public System.Collections.IEnumerator PlayCoinGetAni(int level = 10)
+    public System.Collections.IEnumerator PlayCoinGetAni(int coinNum = 10)
     {
         int tempScore = Player.main.Coin;
         Debug.Log("tempScore:" + tempScore);
@@ -303,7 +303,7 @@ public class SignInPanel : PanelLogic
 
         SoundControl.Instance.PlaySound("purchase_complete");
         int coinCount = 0;
-        for (int i = 0; i < level; i++)
+        for (int i = 0; i < coinNum; i++)
         {
             var obj = GameObject.Instantiate(coinPrefab);
             obj.gameObject.SetActive(true);
@@ -340,7 +340,7 @@ public class SignInPanel : PanelLogic
     }
 
     //星星点几个播放几次音效
-    public System.Collections.IEnumerator PlayStarGetAni(int level = 10)
+    public System.Collections.IEnumerator PlayStarGetAni(int starNum = 10)
     {
         SoundControl.Instance.PlaySound("purchase_complete");
         int tempScore = Player.main.Star;
@@ -349,8 +349,8 @@ public class SignInPanel : PanelLogic
         starFactory2.GetComponent<Image>().DOFade(0, 0.2f);
         yield return new WaitForSeconds(0.1f);
 
-        int coinCount = 0;
-        for (int i = 0; i < level; i++)
+        int starCount = 0;
+        for (int i = 0; i < starNum; i++)
         {
             var obj = GameObject.Instantiate(starPrefab);
             obj.gameObject.SetActive(true);
@@ -375,7 +375,7 @@ public class SignInPanel : PanelLogic
                 obj.transform.DOScale(0.5f, moveTime);
                 obj.transform.DOMove(starTarget.transform.position, moveTime).OnComplete(() =>
                 {
-                    coinCount++;
+                    starCount++;
                     GameObject.Destroy(obj);
                     SoundControl.Instance.PlaySound("StarInBar");
                 });

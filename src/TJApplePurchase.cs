@@ -33,36 +33,36 @@ public class TJApplePurchase : MonoBehaviour
 	public void TJApplePurchase_OnPayResult(string param)
 	{
 		Debug.Log("TJApplePurchase_OnPayResult = " + param);
-		string[] array = param.Split('|');
-		string text = array[0];
-		switch (array[1])
+		string[] parts = param.Split('|');
+		string pid = parts[0];
+		switch (parts[1])
 		{
 		case "Purchase":
-			switch (array[2])
+			switch (parts[2])
 			{
 			case "Purchased":
-				if (PayQueue.ContainsKey(text) && PayQueue[text].Count > 0)
+				if (PayQueue.ContainsKey(pid) && PayQueue[pid].Count > 0)
 				{
-					Payment[text] = PayQueue[text].Dequeue();
-					Payment[text].Run(EventType.成功);
-					Payment[text].Run(EventType.结束);
+					Payment[pid] = PayQueue[pid].Dequeue();
+					Payment[pid].Run(EventType.成功);
+					Payment[pid].Run(EventType.结束);
 				}
 				break;
 			case "Failed":
-				if (PayQueue.ContainsKey(text) && PayQueue[text].Count > 0)
+				if (PayQueue.ContainsKey(pid) && PayQueue[pid].Count > 0)
 				{
-					CallbackInfo callbackInfo2 = PayQueue[text].Dequeue();
-					callbackInfo2.Run(EventType.失败);
-					callbackInfo2.Run(EventType.结束);
+					CallbackInfo failedCallbackInfo = PayQueue[pid].Dequeue();
+					failedCallbackInfo.Run(EventType.失败);
+					failedCallbackInfo.Run(EventType.结束);
 				}
 				break;
 			case "Restored":
-				RestoreCBI.Run(text);
+				RestoreCBI.Run(pid);
 				break;
 			case "Error":
-				if (array.Length > 3)
+				if (parts.Length > 3)
 				{
-					TJAPP.ShowMessage(array[3]);
+					TJAPP.ShowMessage(parts[3]);
 				}
 				if (PayQueue.ContainsKey(PID) && PayQueue[PID].Count > 0)
 				{
@@ -74,7 +74,7 @@ public class TJApplePurchase : MonoBehaviour
 			}
 			break;
 		case "Restore":
-			switch (array[2])
+			switch (parts[2])
 			{
 			case "Completed":
 				RestoreCBI.Run(EventType.成功);
@@ -85,9 +85,9 @@ public class TJApplePurchase : MonoBehaviour
 			}
 			break;
 		case "LogPayment":
-			if (Payment.ContainsKey(text))
+			if (Payment.ContainsKey(pid))
 			{
-				Payment[text].Run(EventType.统计);
+				Payment[pid].Run(EventType.统计);
 			}
 			break;
 		}

@@ -17,12 +17,12 @@ public class TJAvidly : MonoBehaviour
 		GDPR.AddCallback(delegate (bool yes)
 		{
 			PolyBaseApi.initPolyAdSDK(0);
-			int nj_isPrivate = 0;
+			int isPrivate = 0;
 			if (Player.Bo_NoAdv)
 			{
-				nj_isPrivate = 1;
+				isPrivate = 1;
 			}
-			PolyBaseApi.initAbtConfigJson(TJGA.PlayerId, true, nj_isPrivate, string.Empty, string.Empty, -1);
+			PolyBaseApi.initAbtConfigJson(TJGA.PlayerId, true, isPrivate, string.Empty, string.Empty, -1);
 		});
 		TJAvidly.CheckGDPR();
 	}
