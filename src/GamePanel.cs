@@ -167,7 +167,7 @@ public partial class GamePanel : PanelLogic
         BindButton("AddCoinBtn", () =>
         {
             TJGA.PlayLog("AddCoinBtn");
-            TJGA.T0C("GamePanelAddCoinBtn");
+            TJGA.Resource_Sink("GamePanelAddCoinBtn");
             UIManager.CreatePanel<ShopPanel>(true);
             SoundControl.Instance.PlaySound("open");
         }, UIBase.ButtonAniType.shake, false, false, 118);
@@ -375,7 +375,7 @@ public partial class GamePanel : PanelLogic
                     // panel exactly once.
                     if (!coinAdded && count == 10)
                     {
-                        TJGA.T0G("SkipLevel", 20, 0);
+                        TJGA.Resource_Flows("SkipLevel", 20, 0);
                         CoinText.text = Player.main.Coin.ToString();
                         if (showCompleteCoin)
                         {
@@ -533,7 +533,7 @@ public partial class GamePanel : PanelLogic
         if (CheckGold(120))
         {
 
-            TJGA.T0G("NextTip",120,1);
+            TJGA.Resource_Flows("NextTip",120,1);
             SoundControl.Instance.PlaySound("hint");
             CloseTipBG();
             if (lastSelected == null)
@@ -562,7 +562,7 @@ public partial class GamePanel : PanelLogic
         if (CheckGold(150))
         {
 
-            TJGA.T0G("RemoveTip", 150, 1);
+            TJGA.Resource_Flows("RemoveTip", 150, 1);
             SoundControl.Instance.PlaySound("delLetter");
             CloseTipBG();
             if (lastSelected == null)
@@ -1541,7 +1541,7 @@ public partial class GamePanel : PanelLogic
 
         if (CheckGold(200))
         {
-            TJGA.T0G("SkipLevel",200,1);
+            TJGA.Resource_Flows("SkipLevel",200,1);
             TJGA.Stage_End(0);
             SoundControl.Instance.PlaySound("start");
             Player.main.MaxLevel = levelID + 1;
@@ -1573,7 +1573,7 @@ public partial class GamePanel : PanelLogic
     {
         if (gold > Player.main.Coin)
         {
-            TJGA.T0C("GoldNotEnough");
+            TJGA.Resource_Sink("GoldNotEnough");
             UIManager.CreatePanel<ShopPanel>(true);
             SoundControl.Instance.PlaySound("open");
             return false;

@@ -297,7 +297,7 @@ public class GoldRewardPanel : PanelLogic
                 Player.main.Coin -= _gold;
             }
 
-            TJGA.T0G("laohuji",_gold,1);
+            TJGA.Resource_Flows("laohuji",_gold,1);
             Debug.Log("_gold:" + _gold);
             // Counts the coin label down from the old balance to the new one over 0.4 s.
             DOTween.To(() => tempScore, x => tempScore = x, Player.main.Coin, 0.4f).SetEase(Ease.InCubic).
@@ -403,7 +403,7 @@ public class GoldRewardPanel : PanelLogic
         // Coins are credited immediately; PlayCoinGetAni only animates the label toward this
         // balance.
         Player.main.Coin += FinalGet;
-        TJGA.T0G("laohuji", FinalGet, 0);
+        TJGA.Resource_Flows("laohuji", FinalGet, 0);
 
         // Ends the star blinking started in IESpin.
         TimerManager.Destroy("Stars");

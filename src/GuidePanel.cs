@@ -31,7 +31,7 @@ public class GuidePanel : PanelLogic
         // showParams[0] must be a boxed int that is a child index of Root. That child page is
         // shown, so Root's pages must be in index order.
         int idx = (int)showParams[0];
-        TJGA.T0A(idx.ToString());
+        TJGA.Guide_Step(idx.ToString());
         Tran_Board.GetChild(idx).gameObject.SetActive(true);
         BindButton("OKBtn1", ClosePanel, UIBase.ButtonAniType.shake);
         BindButton("OKBtn2", ClosePanel, UIBase.ButtonAniType.shake);

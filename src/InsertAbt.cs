@@ -33,7 +33,7 @@ public class InsertAbt : NormetiaAbtConfig<InsertAbt>
     /// <summary>
     /// 检查广告并播放
     /// </summary>
-    public void CheckAndShow(string i, CallbackInfo cbi = null)
+    public void CheckAndShow(string place, CallbackInfo cbi = null)
     {
         int result = 0;
         if (TJAvidly.IsInterstitialReady(adid))
@@ -41,15 +41,15 @@ public class InsertAbt : NormetiaAbtConfig<InsertAbt>
             result = 1;
         }
 
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         if (cbi == null)
@@ -59,12 +59,12 @@ public class InsertAbt : NormetiaAbtConfig<InsertAbt>
         cbi.Add(EventType.曝光, () =>
         {
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         TJAD.InsertAD(cbi, adid);

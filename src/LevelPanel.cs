@@ -134,7 +134,7 @@ public class LevelPanel : PanelLogic
 
         BindButton("AddCoinBtn", () =>
         {
-            TJGA.T0C("LevelPanelAddCoinBtn");
+            TJGA.Resource_Sink("LevelPanelAddCoinBtn");
 
             UIManager.CreatePanel<ShopPanel>(true);
 
@@ -413,7 +413,7 @@ public class LevelPanel : PanelLogic
                     // the reattach from happening twice.
                     if (!coinAdded && count == 10)
                     {
-                        TJGA.T0G("SkipLevel", 20, 0);
+                        TJGA.Resource_Flows("SkipLevel", 20, 0);
 
                         CoinText.text = Player.main.Coin.ToString();
 

@@ -80,7 +80,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
     /// <summary>
     /// 检查广告并播放
     /// </summary>
-    public void CheckAndShow(string i, Vector3 cionPos, CallbackInfo cbi = null)
+    public void CheckAndShow(string place, Vector3 cionPos, CallbackInfo cbi = null)
     {
         // result only records whether a video was ready when the call was made. The tip is shown
         // but the flow still continues, so the open and cap checks and the show request still run
@@ -97,17 +97,17 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
 
         // The open event is logged before the gates, so closed or capped attempts are still
         // counted.
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         // Every show method checks this cap before adding callbacks, and count only grows inside
         // the reward callback, so a failed or missing ad does not use up a view.
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         if (cbi == null)
@@ -131,12 +131,12 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             // fixed 20.
             Player.main.Coin += freeCoins;
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         // The caller's cbi gets these handlers added, so any handlers it already holds also run on
@@ -148,7 +148,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
     /// <summary>
     /// 检查广告并播放(Spin界面双倍奖励)
     /// </summary>
-    public void CheckAndShowSpinDouble(string i, CallbackInfo cbi = null)
+    public void CheckAndShowSpinDouble(string place, CallbackInfo cbi = null)
     {
         int result = 0;
         if (TJAvidly.IsRewardReady())
@@ -160,15 +160,15 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             UIManager.CreatePanel<TipPanel>(true, "The video is not ready!Please try again later!");
         }
 
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         if (cbi == null)
@@ -185,12 +185,12 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
                 panel.Spin(false);
             }
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         TJAD.RewardAD(cbi, adid);
@@ -199,7 +199,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
     /// <summary>
     /// 检查广告并播放(每日奖励界面双倍奖励)
     /// </summary>
-    public void CheckAndShowDailyDouble(string i, CallbackInfo cbi = null)
+    public void CheckAndShowDailyDouble(string place, CallbackInfo cbi = null)
     {
         int result = 0;
         if (TJAvidly.IsRewardReady())
@@ -211,15 +211,15 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             UIManager.CreatePanel<TipPanel>(true, "The video is not ready!Please try again later!");
         }
 
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         if (cbi == null)
@@ -236,12 +236,12 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
                 panel.ADExtra();
             }
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         TJAD.RewardAD(cbi, adid);
@@ -250,7 +250,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
     /// <summary>
     /// 检查广告并播放(点击再得免费金币奖励)
     /// </summary>
-    public void CheckAndShowCoinDouble(string i, CallbackInfo cbi = null)
+    public void CheckAndShowCoinDouble(string place, CallbackInfo cbi = null)
     {
         int result = 0;
         if (TJAvidly.IsRewardReady())
@@ -262,15 +262,15 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             UIManager.CreatePanel<TipPanel>(true, "The video is not ready!Please try again later!");
         }
 
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         if (cbi == null)
@@ -286,12 +286,12 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             }
             Player.main.Coin += 20;
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         TJAD.RewardAD(cbi, adid);
@@ -300,7 +300,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
     /// <summary>
     /// 检查广告并播放(点击给免费金币奖励)
     /// </summary>
-    public void CheckAndShowClickAD(string i, Vector3 cionPos, CallbackInfo cbi = null)
+    public void CheckAndShowClickAD(string place, Vector3 cionPos, CallbackInfo cbi = null)
     {
         int result = 0;
         if (TJAvidly.IsRewardReady())
@@ -312,15 +312,15 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             UIManager.CreatePanel<TipPanel>(true, "The video is not ready!Please try again later!");
         }
 
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         if (cbi == null)
@@ -344,12 +344,12 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             // dwnldFreeCoins defaults to 120.
             Player.main.Coin += dwnldFreeCoins;
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         TJAD.RewardAD(cbi, adid);
@@ -359,7 +359,7 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
     /// <summary>
     /// 检查广告并播放(尝试主题)
     /// </summary>
-    public void CheckAndShowTryTheme(string i, Action action)
+    public void CheckAndShowTryTheme(string place, Action action)
     {
         // Unlike the other show methods, this shows no tip when no video is ready.
         int result = 0;
@@ -367,15 +367,15 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
         {
             result = 1;
         }
-        TJGA.T0O(i, result);
+        TJGA.Ad_Request(place, result);
         if (!open)
         {
-            TJGA.T0R(i, result, "close");
+            TJGA.Ad_Result(place, result, "close");
             return;
         }
         if (maxTimes - count <= 0)
         {
-            TJGA.T0R(i, result, "maxTimes");
+            TJGA.Ad_Result(place, result, "maxTimes");
             return;
         }
         CallbackInfo cbi = new CallbackInfo();
@@ -384,12 +384,12 @@ public class RewardVideoAbt : NormetiaAbtConfig<RewardVideoAbt>
             // action is called without a null check; the caller must pass one.
             action();
             count++;
-            TJGA.T0R(i, result, "1");
+            TJGA.Ad_Result(place, result, "1");
         });
 
         cbi.Add(EventType.没有广告, () =>
         {
-            TJGA.T0R(i, result, "noAdv");
+            TJGA.Ad_Result(place, result, "noAdv");
         });
 
         TJAD.RewardAD(cbi, adid);

@@ -147,7 +147,7 @@ BindButton(removeAD, delegate
 
         haveBuy = true;
         ClosePanel();
-        TJGA.T06("ADTipBtn");
+        TJGA.Ad_Button("ADTipBtn");
         if (NormetiaAbtConfig<RewardVideoAbt>.Get("storeFreeCoins_video").CheckTime())
         {
             UIManager.CreatePanel<ADTipPanel>(true, "storeFreeCoins_video");
@@ -242,14 +242,14 @@ BindButton(removeAD, delegate
         {
             case -100:
                 TJGA.Event("Shop_NoADs");
-                TJGA.T0D("Shop_NoADs");
+                TJGA.Purchase_Click("Shop_NoADs");
                 type = TJIAP.PurchaseType.noADs;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                     //原本计划监听奖励到账，改为监听支付成功
-                    TJGA.T0E("Shop_NoADs");
+                    TJGA.Purchase_Success("Shop_NoADs");
                     StartCoroutine(PlayCoinGetAni(40));
-                    TJGA.T0G("Shop_NoADs", 0, 0);
+                    TJGA.Resource_Flows("Shop_NoADs", 0, 0);
                     Player.Bo_NoAdv = true;
                     BannerAbt.Close();
                     haveBuy = true;
@@ -263,99 +263,99 @@ BindButton(removeAD, delegate
                 break;
             case 99:
                 TJGA.Event("Shop_Coin240");
-                TJGA.T0D("Shop_Coin240");
+                TJGA.Purchase_Click("Shop_Coin240");
                 type = TJIAP.PurchaseType._240coins;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                     //原本计划监听奖励到账，改为监听支付成功
-                    TJGA.T0E("Shop_Coin240");
+                    TJGA.Purchase_Success("Shop_Coin240");
                     StartCoroutine(PlayCoinGetAni(40));
                     Player.main.Coin += 240;
-                    TJGA.T0G("Shop_Coin240", 240, 0);
+                    TJGA.Resource_Flows("Shop_Coin240", 240, 0);
                     haveBuy = true;
                 });
                 break;
             case 199:
                 TJGA.Event("Shop_Sale");
-                TJGA.T0D("Shop_Sale");
+                TJGA.Purchase_Click("Shop_Sale");
                 type = TJIAP.PurchaseType.礼包;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                                     //原本计划监听奖励到账，改为监听支付成功
-                                    TJGA.T0E("Shop_CoinGift");
+                                    TJGA.Purchase_Success("Shop_CoinGift");
                                     StartCoroutine(PlayCoinGetAni(40));
                                     Player.main.Coin += 500;
-                                    TJGA.T0G("Shop_CoinGift", 500, 0);
+                                    TJGA.Resource_Flows("Shop_CoinGift", 500, 0);
                                     haveBuy = true;
                 });
                 break;
             case 299:
                 TJGA.Event("Shop_Coin720");
-                TJGA.T0D("Shop_Coin720");
+                TJGA.Purchase_Click("Shop_Coin720");
                 type = TJIAP.PurchaseType._720coins;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                                     //原本计划监听奖励到账，改为监听支付成功
-                                    TJGA.T0E("Shop_Coin720");
+                                    TJGA.Purchase_Success("Shop_Coin720");
                                     StartCoroutine(PlayCoinGetAni(40));
                                     Player.main.Coin += 720;
-                                    TJGA.T0G("Shop_Coin720", 720, 0);
+                                    TJGA.Resource_Flows("Shop_Coin720", 720, 0);
                                     haveBuy = true;
                 });
                 break;
             case 499:
                 TJGA.Event("Shop_Coin1320");
-                TJGA.T0D("Shop_Coin1320");
+                TJGA.Purchase_Click("Shop_Coin1320");
                 type = TJIAP.PurchaseType._1320coins;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                                     //原本计划监听奖励到账，改为监听支付成功
-                                    TJGA.T0E("Shop_Coin1320");
+                                    TJGA.Purchase_Success("Shop_Coin1320");
                                     StartCoroutine(PlayCoinGetAni(40));
                                     Player.main.Coin += 1320;
-                                    TJGA.T0G("Shop_Coin1320", 1320, 0);
+                                    TJGA.Resource_Flows("Shop_Coin1320", 1320, 0);
                                     haveBuy = true;
                 });
                 break;
             case 999:
                 TJGA.Event("Shop_Coin2880");
-                TJGA.T0D("Shop_Coin2880");
+                TJGA.Purchase_Click("Shop_Coin2880");
                 type = TJIAP.PurchaseType._2880coins;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                                     //原本计划监听奖励到账，改为监听支付成功
-                                    TJGA.T0E("Shop_Coin2880");
+                                    TJGA.Purchase_Success("Shop_Coin2880");
                                     StartCoroutine(PlayCoinGetAni(40));
                                     Player.main.Coin += 2880;
-                                    TJGA.T0G("Shop_Coin2880", 2880, 0);
+                                    TJGA.Resource_Flows("Shop_Coin2880", 2880, 0);
                                     haveBuy = true;
                 });
                 break;
             case 1999:
                 TJGA.Event("Shop_Coin6240");
-                TJGA.T0D("Shop_Coin6240");
+                TJGA.Purchase_Click("Shop_Coin6240");
                 type = TJIAP.PurchaseType._6240coins;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                                     //原本计划监听奖励到账，改为监听支付成功
-                                    TJGA.T0E("Shop_Coin6240");
+                                    TJGA.Purchase_Success("Shop_Coin6240");
                                     StartCoroutine(PlayCoinGetAni(40));
                                     Player.main.Coin += 6240;
-                                    TJGA.T0G("Shop_Coin6240", 6240, 0);
+                                    TJGA.Resource_Flows("Shop_Coin6240", 6240, 0);
                                     haveBuy = true;
                 });
                 break;
             case 4999:
                 TJGA.Event("Shop_Coin18000");
-                TJGA.T0D("Shop_Coin18000");
+                TJGA.Purchase_Click("Shop_Coin18000");
                 type = TJIAP.PurchaseType._18000coins;
                 callBack.Add(VELMENEX.DevKit.EventType.成功, delegate
                 {
                                     //原本计划监听奖励到账，改为监听支付成功
-                                    TJGA.T0E("Shop_Coin18000");
+                                    TJGA.Purchase_Success("Shop_Coin18000");
                                     StartCoroutine(PlayCoinGetAni(40));
                                     Player.main.Coin += 18000;
-                                    TJGA.T0G("Shop_Coin18000", 18000, 0);
+                                    TJGA.Resource_Flows("Shop_Coin18000", 18000, 0);
                                     haveBuy = true;
                 });
                 break;
@@ -375,7 +375,7 @@ BindButton(removeAD, delegate
 
         if (secondCount <= 3)
         {
-            TJGA.T0C1(secondCount);
+            TJGA.Shop_Quit(secondCount);
         }
 
         SoundControl.Instance.PlaySound("close");

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 统计事件. The third argument of T0G is 0 for coins gained, 1 for coins spent.
+/// 统计事件. The third argument of Resource_Flows is 0 for coins gained, 1 for coins spent.
 /// </summary>
 public static class TJGA
 {
@@ -15,15 +15,15 @@ public static class TJGA
         get { return PlayerId; }
     }
 
-    public static void T0A(string step) { Log("T0A", step); }
-    public static void T0C(string place) { Log("T0C", place); }
-    public static void T0C1(int seconds) { Log("T0C1", seconds); }
-    public static void T0D(string item) { Log("T0D", item); }
-    public static void T0E(string item) { Log("T0E", item); }
-    public static void T0G(string reason, int amount, int spend) { Log("T0G", reason, amount, spend); }
-    public static void T0O(string place, int ready) { Log("T0O", place, ready); }
-    public static void T0R(string place, int ready, string result) { Log("T0R", place, ready, result); }
-    public static void T06(string place) { Log("T06", place); }
+    public static void Guide_Step(string step) { Log("T0A", step); }
+    public static void Resource_Sink(string place) { Log("T0C", place); }
+    public static void Shop_Quit(int seconds) { Log("T0C1", seconds); }
+    public static void Purchase_Click(string item) { Log("T0D", item); }
+    public static void Purchase_Success(string item) { Log("T0E", item); }
+    public static void Resource_Flows(string reason, int amount, int spend) { Log("T0G", reason, amount, spend); }
+    public static void Ad_Request(string place, int ready) { Log("T0O", place, ready); }
+    public static void Ad_Result(string place, int ready, string result) { Log("T0R", place, ready, result); }
+    public static void Ad_Button(string place) { Log("T06", place); }
     public static void Event(string name) { Log("Event", name); }
     public static void PlayLog(string action) { Log("PlayLog", action); }
     public static void Stage_Begin() { Log("Stage_Begin"); }
